@@ -79,10 +79,9 @@ namespace ZafariMobile
                         {
                             try
                             {
-                                // The return value is not used, so the success message below is
-                                // logged either way.
-                                RunProcess("/qx", "iproinst.exe", wrkPath);
-                                bgHandler.Log("SDK File " + instFile + " Successfully Un-installed.");
+                                bool inst = RunProcess("/qx", "iproinst.exe", wrkPath);
+                                if (inst) bgHandler.Log("SDK File " + instFile + " Successfully Un-installed.");
+                                else bgHandler.Log("SDK File " + instFile + " Not Successfully Un-installed.");
                             }
                             catch (Exception e) { bgHandler.Log(e, false); }
                         }
@@ -104,8 +103,9 @@ namespace ZafariMobile
                 Process myProcess = new Process();
                 ProcessStartInfo processInfo = new ProcessStartInfo();
                 processInfo.Arguments = Argument;
-                // The bare file name is resolved through the working directory, since
-                // UseShellExecute stays at its default of true in .NET Framework.
+                // The bare file name is resolved through the working directory only with
+                // UseShellExecute true, which .NET no longer has as its default.
+                processInfo.UseShellExecute = true;
                 processInfo.FileName = Filename;
                 processInfo.WorkingDirectory = strPath;
                 myProcess.StartInfo = processInfo;
