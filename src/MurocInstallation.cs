@@ -100,7 +100,7 @@ namespace ZafariMobile
         {
             try
             {
-                Process myProcess = new Process();
+                using Process myProcess = new Process();
                 ProcessStartInfo processInfo = new ProcessStartInfo();
                 processInfo.Arguments = Argument;
                 // The bare file name is resolved through the working directory only with
